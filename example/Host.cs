@@ -49,7 +49,7 @@ public static class Host
             case "tap" when game != null:
                 ColorTile tile = Board().FirstOrDefault(t => words.Length == 2 && t.ID.ToString() == words[1]);
                 if (tile == null) {
-                    return "There is no tile " + string.Join(" ", words.Skip(1)) + " on the board.";
+                    return "'tap N' needs the ID N of a tile on the board.";
                 }
                 tile.StartChainReaction();
                 break;
