@@ -102,6 +102,8 @@ public class ColorTile : MonoBehaviour {
 				glow.color = new Color32(255,0,255,128);
 				break;
 			}
+		} else {
+			glow.color = new Color32(255,255,255,128);
 		}
 	}
 	
