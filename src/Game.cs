@@ -342,7 +342,7 @@ public class Game : MonoBehaviour {
             int randomCount = deadTilesList.Count;
             while (randomCount > 0) {
                 randomCount --;
-                int random = Random.Range(0, deadTilesList.Count);
+                int random = Random.Range(0, randomCount + 1);
                 bool temp = prismPlacement[random];
                 prismPlacement[random] = prismPlacement[randomCount];
                 prismPlacement[randomCount] = temp;
