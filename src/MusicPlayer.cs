@@ -144,6 +144,9 @@ public class MusicPlayer : MonoBehaviour {
         {
             s.volume += Time.deltaTime / transitionSpeed;
             yield return null;
+            if (s != GetCurrentSource()) {
+                yield break;
+            }
         }
     }
 
@@ -153,6 +156,9 @@ public class MusicPlayer : MonoBehaviour {
         {
             s.volume -= Time.deltaTime / transitionSpeed;
             yield return null;
+            if (s == GetCurrentSource()) {
+                yield break;
+            }
         }
     }
 
