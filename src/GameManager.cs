@@ -8,10 +8,10 @@ public class GameManager : MonoBehaviour {
     public static bool colorblindMode;
     
     private void Start() {
-        GameManager g = FindObjectOfType(typeof(GameManager)) as GameManager;
         // Keeps only one manager when the title scene is loaded again.
-        if (g != null && g != this) {
+        if (FindObjectsOfType(typeof(GameManager)).Length > 1) {
             Destroy(gameObject);
+            return;
         }
 
         DontDestroyOnLoad(gameObject);
