@@ -83,8 +83,7 @@ public class JobTests
     [Fact]
     public void Tap_SpreadsTheChainMixesNeighboursScoresAndRefills() {
         Game game = Play.Round("rush");
-        ColorTile[] tiles = Play.SetBoard(Play.Paint('G', (0, 'R'), (1, 'R'), (2, 'W'), (3, 'R'), (4, 'Y'), (9, 'B')));
-        tiles[0].StartChainReaction();
+        Play.SetBoard(Play.Paint('G', (0, 'R'), (1, 'R'), (2, 'W'), (3, 'R'), (4, 'Y'), (9, 'B')));
         Host.Execute("tap 0");
         Assert.Equal("4", game.scoreLabel.text);
         Assert.Equal(4, game.totalMarblesDestroyed);
