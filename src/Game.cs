@@ -647,19 +647,19 @@ public class Game : MonoBehaviour {
             // whole column.
             for (int i = 0; i < prismBreakTiles.Count; i++) {
                 int ID = prismBreakTiles[i];
-                int w = ID % height;
+                int row = ID % height;
                 for (int j = 0; j < width; j++) {
-                    PrismBreakTileChange(j * height + w);
-                    Debug.Log(j * height + w + " should be affected");
-                    colorTiles[j * height + w].Invoke("CreateMarbleShatter", 0.5f);
+                    PrismBreakTileChange(j * height + row);
+                    Debug.Log(j * height + row + " should be affected");
+                    colorTiles[j * height + row].Invoke("CreateMarbleShatter", 0.5f);
 
                 }
-                int h = ID / height;
+                int column = ID / height;
 
-                Debug.Log(ID + " " + w + " " + h);
+                Debug.Log(ID + " " + row + " " + column);
                 for (int j = 0; j < height; j++) {
-                    PrismBreakTileChange(h * height + j);
-                    colorTiles[h * height + j].Invoke("CreateMarbleShatter", 0.5f);
+                    PrismBreakTileChange(column * height + j);
+                    colorTiles[column * height + j].Invoke("CreateMarbleShatter", 0.5f);
                 }
             }
             sfxPlayer.PlayPrismExplosion();
