@@ -575,7 +575,7 @@ public class Game : MonoBehaviour {
         scoreLabel.text = score.ToString();
 
         // Speed factor rises from 1 to a cap of 1.25, which it reaches at 12500 points.
-        timeScaleFake = Mathf.Clamp((1f + ((float)score / 50000f)), 1.0f, 1.25f);
+        timeScaleFake = Mathf.Clamp((1f + (score / 50000f)), 1.0f, 1.25f);
     }
 #endregion
 

@@ -73,7 +73,7 @@ public class MusicPlayer : MonoBehaviour {
         // When a looping track ends, restart it from loopPoint. The sample conversion assumes a
         // 44.1 kHz clip, so 2 s becomes sample 88200.
         if (loopPoint >= 0 && !s.isPlaying && s.timeSamples == 0) {
-            s.timeSamples = (int)Mathf.RoundToInt(44100f * loopPoint);
+            s.timeSamples = Mathf.RoundToInt(44100f * loopPoint);
             s.Play();
         }
 
