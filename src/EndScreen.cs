@@ -117,11 +117,10 @@ public class EndScreen : MonoBehaviour {
 		
 		if (GameManager.gameMode == GameMode.Timed) {
 			totalSeconds.text = "Total Seconds ...";
-			float f = game.totalSeconds;
 			// Truncated, not rounded, to one decimal: 12.37 shows as 12.3.
-			secondsThis.text = ((Mathf.Floor(f*10))/10).ToString();
+			secondsThis.text = ((Mathf.Floor(game.totalSeconds*10))/10).ToString();
 			
-			GA.API.Design.NewEvent("TotalSeconds:" + suffix, f);
+			GA.API.Design.NewEvent("TotalSeconds:" + suffix, game.totalSeconds);
 			
 			if (PlayerPrefs.HasKey("TotalSeconds"+suffix)) {
 				// The stored time is already truncated, so 12.31 beats a stored 12.3 even though
