@@ -442,25 +442,25 @@ public class Game : MonoBehaviour {
                 else { 
                     // Tiles of another colour are recoloured instead of activated. affectedTiles
                     // stops the same tile being recoloured twice within one wave.
-                    int newInt = -1;
+                    int newColor = -1;
                     switch (currentColor) {
                         case ColorOfTile.Red:
-                            newInt = redReaction[(int)iTile.tileColor];
+                            newColor = redReaction[(int)iTile.tileColor];
                             break;
                         case ColorOfTile.Yellow:
-                            newInt = yellowReaction[(int)iTile.tileColor];
+                            newColor = yellowReaction[(int)iTile.tileColor];
                             break;
                         case ColorOfTile.Blue:
-                            newInt = blueReaction[(int)iTile.tileColor];
+                            newColor = blueReaction[(int)iTile.tileColor];
                             break;
                         default:
-                            newInt = -1;
+                            newColor = -1;
                             break;
                     }
-                    if (newInt >= 0) {
-                        iTile.SetColor(newInt);
+                    if (newColor >= 0) {
+                        iTile.SetColor(newColor);
                         affectedTiles.Add(iTile.ID);
-                        colorInts[neighbourList[i]] = newInt;
+                        colorInts[neighbourList[i]] = newColor;
                     }
                 }
             }
