@@ -8,7 +8,7 @@ using HHConfig;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of ../shared/JOBS.md, played through the example's scenes.</summary>
+/// <summary>One test for each job of the game, from boot to config, played through the example's scenes.</summary>
 public class JobTests
 {
     [Fact]

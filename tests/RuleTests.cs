@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules of a round that the jobs rest on, played on laid-out boards.</summary>
+/// <summary>The rules of a round that the jobs in JobTests rest on, played on laid-out boards.</summary>
 public class RuleTests
 {
     [Theory]
